@@ -153,7 +153,6 @@ namespace Welririx.UI.Web.Controls.Docking
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		protected virtual Result InitialLoad() { return Result.Success; }
 
-		// The host's start.
 		public Result Start()
 		{
 			Result rslt = Result.Success;

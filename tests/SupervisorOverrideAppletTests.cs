@@ -9,7 +9,6 @@ using static Welririx.UI.Web.UI.Controls.CmdShowMessageBox.MessageBoxButton;
 
 public class SupervisorOverrideAppletTests
 {
-	// As the host starts it.
 	static SupervisorOverrideApplet Open(string p_sUser, CmdShowMessageBox.MessageBoxButton? p_button = null)
 	{
 		AccessProvider store = new AccessProvider();
@@ -38,8 +37,11 @@ public class SupervisorOverrideAppletTests
 	[Fact]
 	public void Answer_OverrideWithTheAccessAccepts_CancelDeclines()
 	{
-		Assert.Equal("boss", Open("boss", Override).ReturnValues.Single());
-		SupervisorOverrideApplet applet = Open("boss", Cancel);
+		SupervisorOverrideApplet applet = Open("boss", Override);
+		Assert.True(applet.IsAccepted);
+		Assert.Equal("boss", applet.ReturnValues.Single());
+
+		applet = Open("boss", Cancel);
 		Assert.True(applet.IsClosed && !applet.IsAccepted);
 	}
 
