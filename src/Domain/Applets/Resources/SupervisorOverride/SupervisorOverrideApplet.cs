@@ -155,7 +155,7 @@ namespace Welririx.Resources
                     rslt += Page.AddCommand(new CmdSetValidationMsg(m_CTRL_Username, GetLocalizedMessage(m_ERR_INVALIDUSER)));
             }
             else
-                rslt += new Result((long)ResultCodesApplet.NULLComponent, "User component is null in DefaultFinishRule().");
+                rslt += new Result(ResultCodesApplet.NULLComponent, "User component is null in DefaultFinishRule().");
 
             return rslt;
         }
